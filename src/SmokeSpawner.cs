@@ -138,7 +138,7 @@ public class SmokeSpawner : Script
         mainMenu = new UIMenu("Smoke Spawner 2", "~b~Settings");
         _menuPool.Add(mainMenu);
 
-        if (File.Exists("scripts\\SmokeSpawner\\banner.png"))
+        if (File.Exists(Environment.CurrentDirectory + "\\scripts\\SmokeSpawner\\banner.png"))
         {
             mainMenu.SetBannerType("scripts\\SmokeSpawner\\banner.png");
 
