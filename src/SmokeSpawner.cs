@@ -59,7 +59,7 @@ public class SmokeSpawner : Script
     private float LocX9 = 0f;
     private float LocY9 = 0f;
     private float LocZ9 = 0f;
-    private string color;
+    private string color = "~r~Red";
     private float R = 250f;
     private float G = 0f;
     private float B = 0f;
@@ -673,9 +673,8 @@ public class SmokeSpawner : Script
                     // LoadSaveFile expects.
                     root.SelectSingleNode(@"/appSettings/configuration/SmokeSize").InnerText = Convert.ToString(size, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                     root.SelectSingleNode(@"/appSettings/configuration/SmokeSizeIndex").InnerText = SmokeSize.Index.ToString();
-                    // color stays null until a colour has been chosen, loaded or cycled. Saving
-                    // before then writes an empty SmokeColor, which LoadSaveFile rejects on the
-                    // next start.
+                    // color starts as the list's first entry, like R, G and B, so saving before a
+                    // colour is chosen writes the colour that is drawn.
                     root.SelectSingleNode(@"/appSettings/configuration/SmokeColor").InnerText = color;
                     root.SelectSingleNode(@"/appSettings/configuration/SmokeColorIndex").InnerText = SmokeColor.Index.ToString();
                     root.SelectSingleNode(@"/appSettings/configuration/SmokeLengh").InnerText = Convert.ToString(Lengh);
