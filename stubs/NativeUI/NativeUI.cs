@@ -100,7 +100,7 @@ namespace NativeUI
     {
         protected readonly string Text;
 
-        // Descriptions are not drawn.
+        // Items are drawn without their descriptions.
         public UIMenuItem(string text)
         {
             Text = text;

@@ -21,7 +21,6 @@ namespace ScriptHost
         public static void Main()
         {
             Game.Player = new Player();
-            Game.PressedKeys.Clear();
             Function.RequestedAssets.Clear();
             Vehicle vehicle = new Vehicle();
             List<Script> scripts = new List<Script>();
@@ -40,13 +39,11 @@ namespace ScriptHost
             while ((line = Console.ReadLine()) != null)
             {
                 string[] words = line.Trim().Split(' ');
-                int milliseconds;
-                Keys key;
                 if (words[0] == "drive" || words[0] == "walk")
                 {
                     Game.Player.Character.CurrentVehicle = words[0] == "drive" ? vehicle : null;
                 }
-                else if (words[0] == "wait" && words.Length == 2 && int.TryParse(words[1], out milliseconds))
+                else if (words[0] == "wait" && words.Length == 2 && int.TryParse(words[1], out int milliseconds))
                 {
                     Stopwatch clock = Stopwatch.StartNew();
                     while (clock.ElapsedMilliseconds < milliseconds)
@@ -54,7 +51,7 @@ namespace ScriptHost
                         RunFrame(scripts);
                     }
                 }
-                else if (Enum.TryParse(words[0], out key))
+                else if (Enum.TryParse(words[0], out Keys key))
                 {
                     Game.PressedKeys.Add(key);
                     scripts.ForEach(script => script.RaiseKeyDown(key));
