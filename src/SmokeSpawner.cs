@@ -626,7 +626,7 @@ public class SmokeSpawner : Script
 
     /// <summary>
     /// Smoke can only be switched on while in a vehicle. Otherwise the box is unticked again and
-    /// Activate keeps its value. This reads the player field without refreshing it, so it relies on
+    /// Activate is switched off with it. This reads the player field without refreshing it, so it relies on
     /// a timer or OnKeyDown having set it already.
     /// </summary>
     void ActivateBox_CheckboxEvent(UIMenuCheckboxItem sender, bool Checked)
@@ -641,6 +641,7 @@ public class SmokeSpawner : Script
         {
             GTA.UI.Notify("Currently not in a vehicle!");
             ActivateBox.Checked = false;
+            Activate = false;
         }
     }
 
