@@ -936,9 +936,7 @@ public class SmokeSpawner : Script
                     }
                     if (Smoketyp == 4)
                     {
-                        // Only type 4 passes an extra -0.2 before the last three arguments, so its
-                        // argument list is one longer than the others.
-                        Function.Call<int>(Hash.START_PARTICLE_FX_NON_LOOPED_ON_ENTITY, new InputArgument[] { "scr_carsteal4_wheel_burnout", veh, -3.0f, -0.5f, 0.3f, 0, 0, 0, size, -0.2, 0, 1, 0 });
+                        Function.Call<int>(Hash.START_PARTICLE_FX_NON_LOOPED_ON_ENTITY, new InputArgument[] { "scr_carsteal4_wheel_burnout", veh, -3.0f, -0.5f, 0.3f, 0, 0, 0, size, 0, 1, 0 });
                     }
                     if (Smoketyp == 5)
                     {
@@ -964,7 +962,7 @@ public class SmokeSpawner : Script
 
                     if (Smoketyp == 4)
                     {
-                        Function.Call<int>(Hash.START_PARTICLE_FX_NON_LOOPED_ON_ENTITY, new InputArgument[] { "scr_carsteal4_wheel_burnout", veh, 3.0f, -0.5f, 0.3f, 0, 0, 0, size, -0.2, 0, 1, 0 });
+                        Function.Call<int>(Hash.START_PARTICLE_FX_NON_LOOPED_ON_ENTITY, new InputArgument[] { "scr_carsteal4_wheel_burnout", veh, 3.0f, -0.5f, 0.3f, 0, 0, 0, size, 0, 1, 0 });
                     }
                     if (Smoketyp == 5)
                     {

@@ -91,7 +91,6 @@ namespace GTA.Native
 
         public static implicit operator InputArgument(string value) => new InputArgument(value);
         public static implicit operator InputArgument(float value) => new InputArgument(value);
-        public static implicit operator InputArgument(double value) => new InputArgument(value);
         public static implicit operator InputArgument(int value) => new InputArgument(value);
         // Like an entity's handle, a vehicle that is not there cannot be passed.
         public static implicit operator InputArgument(Vehicle value) => new InputArgument(value.ToString());
