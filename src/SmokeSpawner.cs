@@ -508,10 +508,10 @@ public class SmokeSpawner : Script
                 doc.Load(Environment.CurrentDirectory + "\\scripts\\SmokeSpawner\\SaveSettings.xml");
 
 
-                // Both checkboxes are set from the file before the range check. A file that then
-                // fails validation still changes them, but Activate is only copied across on
+                // The rainbow box is set from the file before the range check, so a file that then
+                // fails validation still changes it. The activate box and Activate are only set on
                 // success.
-                ActivateBox.Checked = Convert.ToBoolean(doc.SelectSingleNode(@"/appSettings/configuration/SmokeActivate").InnerText);
+                bool Loadsmokeactivate = Convert.ToBoolean(doc.SelectSingleNode(@"/appSettings/configuration/SmokeActivate").InnerText);
 
 
                 int Loadsmoketyp = Convert.ToInt16(doc.SelectSingleNode(@"/appSettings/configuration/SmokeTyp").InnerText);
@@ -537,7 +537,8 @@ public class SmokeSpawner : Script
                     if ((Loadsmokecolor == "~r~Red" | Loadsmokecolor == "~y~Yellow" | Loadsmokecolor == "~g~Green" | Loadsmokecolor == "~b~Cyan" | Loadsmokecolor == "~b~Blue" | Loadsmokecolor == "~p~Magenta" | Loadsmokecolor == "Black" | Loadsmokecolor == "~w~White"))
                     {
                         Smoketyp = Loadsmoketyp;
-                        Activate = ActivateBox.Checked;
+                        ActivateBox.Checked = Loadsmokeactivate;
+                        Activate = Loadsmokeactivate;
                         SmoketypItem.Index = Loadsmoketypindex;
                         size = Loadsmokesize;
                         SmokeSize.Index = Loadsmokesizeindex;
