@@ -208,9 +208,8 @@ public class SmokeSpawner : Script
         RainbowBox.Enabled = true;
         mainMenu.AddItem(SaveBox = new UIMenuCheckboxItem("Save Settings?", false, "Save settings for next session!"));
         SaveBox.Enabled = true;
-        // The trail-length list starts disabled, and only choosing smoke type 3 enables it.
-        // LoadSaveFile runs after this line and can still set its index from the file, so a saved
-        // trail is drawn even if the list stays disabled.
+        // The trail-length list starts disabled. Choosing smoke type 3, or loading it from the
+        // file, enables it.
         SmokeLengh.Enabled = false;
         LoadSaveFile();
 
@@ -548,6 +547,7 @@ public class SmokeSpawner : Script
                         // a list index. Nothing here checks that the two agree, so a hand-edited
                         // file can show one value in the menu while another is used for drawing.
                         SmokeLengh.Index = Loadsmokelengthindex;
+                        SmokeLengh.Enabled = (Smoketyp == 3);
                         Lengh = Loadsmokelength;
 
                         if (color == "~r~Red")

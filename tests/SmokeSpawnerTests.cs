@@ -176,7 +176,7 @@ public class SmokeSpawnerTests : IDisposable
         string output = Run("drive", "F5", "wait 300");
         Assert.DoesNotContain("could not be loaded", output);
         Assert.Equal(new[] { "> [x] Activate Smoke?", "  Smoke Typ < 3 >", "  Smoke Size < 0.6 >", "  Smoke Color < ~r~Red >",
-            "  Smoke Lengh < 3 > (disabled)", "  [x] Activate Rainbow?", "  [ ] Save Settings?" }, Menus(output)[0].Skip(2));
+            "  Smoke Lengh < 3 >", "  [x] Activate Rainbow?", "  [ ] Save Settings?" }, Menus(output)[0].Skip(2));
         Assert.NotEmpty(Calls(output, Burst));
         Assert.All(Calls(output, Burst), burst => Assert.Equal(new[] { "-0.15", "1", "-0.3", "0.6" }, burst.Skip(2).Take(3).Concat(burst.Skip(8).Take(1))));
         Assert.All(Calls(output, Colour), colour => Assert.Equal(new[] { "250", "0", "0" }, colour));
