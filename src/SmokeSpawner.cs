@@ -627,8 +627,8 @@ public class SmokeSpawner : Script
 
     /// <summary>
     /// Smoke can only be switched on while in a vehicle. Otherwise the box is unticked again and
-    /// Activate is switched off with it. This reads the player field without refreshing it, so it relies on
-    /// a timer or OnKeyDown having set it already.
+    /// Activate is switched off with it. This reads the player field without refreshing it, so it
+    /// relies on a timer or OnKeyDown having set it already.
     /// </summary>
     void ActivateBox_CheckboxEvent(UIMenuCheckboxItem sender, bool Checked)
     {
