@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Generic;
 using System.Text;
-using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using GTA;
 using GTA.Native;
 using NativeUI;
